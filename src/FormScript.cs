@@ -241,6 +241,7 @@ public class FormScript : MonoBehaviour
 	public void HideForm 	() 
 	{
 		CancelInvoke("HideForm");
+		CancelInvoke("HideOnlyParts");
 		isInMiddle = false;
 		isOrbitRotate = false;
 		trans.localRotation = Quaternion.identity;
@@ -329,6 +330,7 @@ public class FormScript : MonoBehaviour
 	
 	public void RestartCurrentPart	() 
 	{
+		CancelInvoke("HideOnlyParts");
 		for(int i = 0; i <= currentID; i++) {
 			parts[i].Reset(middleParent);
 		}
