@@ -53,18 +53,22 @@ public static class Program
 		string name = words.Length > 1 ? words[1] : string.Empty;
 		switch(words[0]) {
 		case "click":
+			Settle();
 			if(!EngineHost.Tap(name)) {
 				return "no active object " + name;
 			}
+			EngineHost.Frame();
 			Settle();
 			return null;
 		case "key":
+			Settle();
 			KeyCode key;
 			if(Enum.TryParse(name, out key)) {
 				EngineHost.PressKey(key);
 			} else {
 				EngineHost.PressButton(line.Substring(4));
 			}
+			EngineHost.Frame();
 			EngineHost.Frame();
 			Settle();
 			return null;
@@ -89,10 +93,9 @@ public static class Program
 		return "commands: click NAME, key NAME, type NAME TEXT, wait SECONDS, quit";
 	}
 
-	// One frame, then more while a screen change blocks input (at most two seconds).
+	// Frames while a screen change blocks input (at most two seconds).
 	static void Settle()
 	{
-		EngineHost.Frame();
 		for(float t = 0; t < 2f && ButtonsManager.IsIgnore && !EngineHost.QuitRequested; t += EngineHost.FrameTime) {
 			EngineHost.Frame();
 		}
@@ -113,7 +116,7 @@ public static class Program
 		Popup(s, ContestPopupController.Instance.teaserPopUp.isShowed, "Teaser");
 		Popup(s, ContestPopupController.Instance.participatePopUp.isShowed, "Participate");
 		Popup(s, PluginsBinding.Instance.IsMyRateMePopUpShowed(), "RateMe");
-		s.AppendFormat(CultureInfo.InvariantCulture, " level {0} score {1} best {2} coins {3} lang {4}", fm.Level, fm.Score, fm.BestScore,
+		s.AppendFormat(CultureInfo.InvariantCulture, " level {0} score {1} best {2} coins {3} lang {4}", fm.currentLevel + 1, fm.Score, fm.BestScore,
 			CoinsManager.Instance.coins, Translator.CurrentLanguage);
 		if(fm.currentPanelType == PanelType.LEVEL_SELECTED) {
 			GameObject name = GameObject.Find("CharacterName");
@@ -140,7 +143,7 @@ public static class Program
 			MultiplayerBarScript[] bars = multi.settingsPerPlatform[0].playersBars;
 			for(int i = 0; i < bars.Length; i++) {
 				s.Append(i == 0 ? " | " : " vs ").Append(multi.GetPlayerName(i)).Append(' ').Append(multi.GetPlayerScore(i)).Append(' ');
-				foreach(MultiplayerBarSlotScript slot in bars[i].slots) {
+				foreach(MultiplayerBarSlotScript slot in bars[i].gameObject.activeInHierarchy ? bars[i].slots : new MultiplayerBarSlotScript[0]) {
 					float fill = slot.characterToFill.enabled ? slot.characterToFill.fillAmount : 0;
 					s.Append(fill >= 1 ? '#' : fill > 0 ? (char)('0' + (int)(fill * 10)) : '.');
 				}

@@ -15,6 +15,10 @@ public class MultiplayerBarScript : MonoBehaviour {
 	private bool[]						slotShown;
 	private bool[]						slotDone;
 
+	void Awake() {
+		Reset();
+	}
+
 	public void Init(string name) {
 		playerName		= name;
 		isResultCounted	= false;
