@@ -40,8 +40,9 @@ public class MultiplayerResultScript : MonoBehaviour {
 	}
 
 	void Refresh() {
-		// The other side's last progress can still come while the game waits for everyone's end.
-		if(isWaiting && !MultiplayerNetworkingManager.Instance.waitForEndOfGame) Count();
+		// The other side's last progress can still come while the game waits for everyone's end; the
+		// bot's is all here (and it is gone by then).
+		if(isWaiting && (!MultiplayerNetworkingManager.Instance.waitForEndOfGame || MultiplayerNetworkingManager.Instance.isBotEnabled)) Count();
 
 		winnerID = isWaiting ? -1 : FindWinner();
 		for(int i = 0; i < bars.Length; i++) {
