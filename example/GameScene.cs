@@ -118,6 +118,8 @@ public static class GameScene
 		GuiAnim needToClick = Make("NeedToClick", hud).AddComponent<GuiAnim>();
 		GuiAnim tutorialTap = Make("TutorialTap", hud).AddComponent<GuiAnim>();
 		GuiAnim tutorialWait = Make("TutorialWait", hud).AddComponent<GuiAnim>();
+		tutorialTap.gameObject.SetActive(false);
+		tutorialWait.gameObject.SetActive(false);
 		ColorAnimScript background = Make("Background", hud).AddComponent<ColorAnimScript>();
 		background.gameObject.AddComponent<Image>();
 		background.pingPong = true;
