@@ -15,6 +15,7 @@ using UnityEngine.UI;
 /// </summary>
 public static class Program
 {
+	static PartScript lastPart;
 	static float lastPartAngle;
 
 	public static int Main(string[] args)
@@ -131,7 +132,8 @@ public static class Program
 				PartScript part = form.parts[id];
 				Vector3 p = part.trans.position;
 				float now = Mathf.Atan2(p.y, p.x) * Mathf.Rad2Deg;
-				float turn = Mathf.DeltaAngle(lastPartAngle, now);
+				float turn = part == lastPart ? Mathf.DeltaAngle(lastPartAngle, now) : 0;
+				lastPart = part;
 				lastPartAngle = now;
 				s.AppendFormat(CultureInfo.InvariantCulture, " | part {0}: {1:0.0}° from its mark (window {2:0.0}°), {3}", id,
 					Vector3.Angle(p, part.GetFlatPos()), fm.circleCorrectAngle,
