@@ -47,7 +47,7 @@ public static class GameScene
 		Buttons(P(PanelType.SETTINGS), "Music", "Sound", "SwitchQuality", "NotificationsOnOff", "Language", "FacebookLogInLogOut",
 			"GameCenterLogInLogOut", "TwitterFollow", "FacebookLike", "Restore", "Back");
 		GameObject autoRecordTick = Make("AutoRecordTick", Button("ReplayKitAutoRecord", P(PanelType.SETTINGS)).transform);
-		Buttons(P(PanelType.LEVEL_COMPLETED), "PlayNext", "RestartGame", "Home", "ShareLevel", "ShareGIF", "ReplayKitDisplayShareWindow", "Back");
+		Buttons(P(PanelType.LEVEL_COMPLETED), "PlayNext", "Home", "ShareLevel", "ShareGIF", "ReplayKitDisplayShareWindow", "Back");
 		GameObject cash = Make("Cash", P(PanelType.LEVEL_COMPLETED));
 		Text cashText = Make("CashText", cash.transform).AddComponent<Text>();
 		GameObject notes = Make("Notes", P(PanelType.LEVEL_COMPLETED));
