@@ -97,7 +97,7 @@ public class FormScript : MonoBehaviour
 	
 	private void ParseNotes 	(string notes, string deleys = null) 
 	{
-		tmpStringTab = notes.Split(',','.',';',':','-',' ');
+		tmpStringTab = notes.Split(new char[] {',','.',';',':','-',' '}, System.StringSplitOptions.RemoveEmptyEntries);
 		song = new int[tmpStringTab.Length];
 		if(song.Length > 1) {
 			for(int i = 0; i < song.Length; i++) {
@@ -731,7 +731,7 @@ public class FormScript : MonoBehaviour
 			deleys4[i] = deleys4[i-(deleys2.Length+1)] + deleys4[deleys2.Length];
 		}
 
-		deleys4[deleys3.Length] = 170f/FormsManager.Instance.GetSpeedInAngle(deleys4.Length+1);
+		deleys4[deleys3.Length] = deleys4[deleys3.Length-1] + 170f/FormsManager.Instance.GetSpeedInAngle(deleys4.Length+1);
 
 		for(int i = deleys3.Length+1; i < deleys4.Length; i++) {
 			deleys4[i] = deleys4[i-(deleys3.Length+1)] + deleys4[deleys3.Length];

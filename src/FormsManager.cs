@@ -606,7 +606,7 @@ public class FormsManager : MonoBehaviour
 			this.showEndPopup = false;
 		}
 		// The level index becomes the next level from here on. That is why LEVEL_COMPLETED shows
-		// currentLevel - 1 as the finished level.
+		// the level before currentLevel (the last form after the wrap) as the finished level.
 		this.SetCurrentLevel(this.currentLevel + 1);
 		this.SetMarkerLineRotation(this.markerLine.rotation.eulerAngles, null);
 		this.markerLineAnim.Hide(0f);
@@ -1265,7 +1265,7 @@ public class FormsManager : MonoBehaviour
 		case PanelType.LEVEL_COMPLETED:
 			SoundManager.Instance.PlayMusic();
 			SoundManager.Instance.PlaySound(SoundType.TakePhoto);
-			LevelButtonsManager.Instance.ShowLevel(this.currentLevel - 1);
+			LevelButtonsManager.Instance.ShowLevel((this.currentLevel + this.forms.Length - 1) % this.forms.Length);
 			ContestPopupController.Instance.TryShowTeaserPopUp(this.currentLevel);
 			ContestPopupController.Instance.TryShowParticipatePopUp(this.currentLevel);
 			if (!MultiplayerNetworkingManager.Instance.IsConnected() && !ContestPopupController.Instance.isShowedSometingPopUp)

@@ -47,7 +47,11 @@ public class MultiplayerBarSlotScript : MonoBehaviour
 
     public void Reset()
     {
+        StopCoroutine("GrowUpCoro");
         isGrowUpAnim = false;
+        characterToFill.transform.localScale = Vector3.one;
+        targetColor.a = 1;
+        characterToFill.color = targetColor;
         characterToFill.enabled = false;
         characterGray.enabled = false;
         circleToFill.enabled = false;
@@ -104,9 +108,9 @@ public class MultiplayerBarSlotScript : MonoBehaviour
                 growUpTrans.localScale = targetScale;
             }
 
-            // The fade only starts once the portrait has grown to at least normal size; with
-            // toScale 1.5 and fromScale zero, that is at a scale factor of about 0.67.
-            if (targetScale.x >= 1)
+            // The fade only starts once the portrait has grown to at least normal size, or to toScale
+            // when smaller; with toScale 1.5 and fromScale zero, that is at a scale factor of about 0.67.
+            if (targetScale.x >= Mathf.Min(1, toScale.x))
             {
                 growUpColorFactore += Time.smoothDeltaTime * alphaSpeed;
                 targetColor.a = Mathf.Lerp(1, 0, growUpColorFactore);

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using UnityEngine.UI;
 
@@ -349,7 +350,7 @@ public class MultiplayerNetworkingManager : MonoBehaviour {
 				
 				int playerID = int.Parse(tmp[0]);
 				int level = int.Parse(tmp[1]);
-				float progress = float.Parse(tmp[2]);
+				float progress = float.Parse(tmp[2], CultureInfo.InvariantCulture);
 				int score = int.Parse(tmp[3]);
 
 				if(playerID != myPlayerID) {
@@ -578,6 +579,7 @@ public class MultiplayerNetworkingManager : MonoBehaviour {
 				yield return new WaitForEndOfFrame();
 				if(Time.time > requestStartTime + timeout) {
 					Debug.Log("[ZENMENIX] TIMEOUT: Nie udalo sie sciagnac avataru z FB dla: " + facebookID);
+					www.Dispose();
 					yield break;
 				}
 			}
@@ -586,15 +588,16 @@ public class MultiplayerNetworkingManager : MonoBehaviour {
 		}
 
 		if(string.IsNullOrEmpty(www.error)) {
+			Texture2D wwwTexture = www.texture;
 			if(facebookAvatars.ContainsKey(facebookID)) {
-				facebookAvatars[facebookID]		= Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), Vector2.one * 0.5f, 100);
+				facebookAvatars[facebookID]		= Sprite.Create(wwwTexture, new Rect(0, 0, wwwTexture.width, wwwTexture.height), Vector2.one * 0.5f, 100);
 			} else {
-				facebookAvatars.Add(facebookID, Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), Vector2.one * 0.5f, 100));
+				facebookAvatars.Add(facebookID, Sprite.Create(wwwTexture, new Rect(0, 0, wwwTexture.width, wwwTexture.height), Vector2.one * 0.5f, 100));
 			}
 
 			//Zapisujemy na dysku jezeli to serwer
 			if(playerID == 0) {
-				File.WriteAllBytes(fbAvatarPath, www.texture.EncodeToPNG());
+				File.WriteAllBytes(fbAvatarPath, wwwTexture.EncodeToPNG());
 			}
 
 			SetPlayerAvatar(playerID, avatarID, facebookID);
@@ -924,7 +927,7 @@ public class MultiplayerNetworkingManager : MonoBehaviour {
    				} else {
    					AddScore(1, 1);
    				}
-   				string message = 1 + ";" + level + ";" + ((float)(partID + 1) / (float) partLength) + ";" + GetPlayerScore(1);
+   				string message = 1 + ";" + level + ";" + ((float)(partID + 1) / (float) partLength).ToString(CultureInfo.InvariantCulture) + ";" + GetPlayerScore(1);
    				MessageRecived(0, message, null, null);
 				
    				if(partID == partLength - 1) { //jezeli to ostatnia czesc
@@ -1057,7 +1060,7 @@ public class MultiplayerNetworkingManager : MonoBehaviour {
 	public void SendProgress(float formProgress) {
 		if(!isConnected || myPlayerID == -1) return;
 
-		tmpString = myPlayerID + ";" + FormsManager.Instance.currentLevel + ";" + formProgress + ";" + GetPlayerScore(0);
+		tmpString = myPlayerID + ";" + FormsManager.Instance.currentLevel + ";" + formProgress.ToString(CultureInfo.InvariantCulture) + ";" + GetPlayerScore(0);
 		currentSettings.playersBars[0].UpdateBar(FormsManager.Instance.formsForMulti, FormsManager.Instance.currentLevel, formProgress, GetPlayerScore(0));
 
 		if(!isBotEnabled) {

@@ -70,6 +70,7 @@ public class MultiplayerTests : Game
 		RunUntil(() => !multi.IsConnected() && !ButtonsManager.IsIgnore, 5);
 		EngineHost.Run(0.1f);
 		int me = Bars[0].score, bot = Bars[1].score;
+		Assert.All(Bars[0].slots, s => Assert.True(s.characterToFill.color.a == 1 && s.characterToFill.transform.localScale == Vector3.one));
 		Assert.Equal(me > bot ? "Ola" : me < bot ? Bars[1].playerName : "DRAW", multi.resultScript.winnerText.text);
 		Assert.Equal(me > bot ? 1 : 0, Pref("PlayerWinsGamesCounter"));
 		Assert.Equal(me < bot ? 1 : 0, Pref("PlayerLosesGamesCounter"));
@@ -82,7 +83,8 @@ public class MultiplayerTests : Game
 		Assert.Equal(0, Pref("PlayerWinsGamesCounter") + Pref("PlayerLosesGamesCounter"));
 	}
 
-	// The other player: the start run as its own process at wall-clock pace. Each status line it
+	// The other player: the start run as its own process at wall-clock pace, in a locale with a
+	// decimal comma. Each status line it
 	// prints is answered with the next command: the script, then single frames, and in play a key
 	// press whenever its part is on its mark until the time is up (its game stands still between
 	// commands).
@@ -100,6 +102,7 @@ public class MultiplayerTests : Game
 			start.Environment["GAME_DATA_PATH"] = dataPath;
 			start.Environment["VALVITIX_PORT"] = port;
 			start.Environment.Remove("GAME_FAST");
+			start.Environment["LANG"] = "pl_PL.UTF-8";
 			script = new Queue<string>(commands);
 			process = Process.Start(start);
 			new Thread(Drive) { IsBackground = true }.Start();

@@ -49,7 +49,7 @@ public class RuleTests : Game
 	}
 
 	// SetCurrentLevel: the level after the last wraps to 0, maxLevel never drops, the best score
-	// is saved (and reported) only when it rises.
+	// is saved (and reported) only when it rises; the finished level is the one shown.
 	[Theory]
 	[InlineData(29, 29, 0)]
 	[InlineData(1, 5, 10)]
@@ -67,6 +67,7 @@ public class RuleTests : Game
 		Assert.Equal(Math.Max(best, level + 1), Pref("bestScore"));
 		Assert.Equal(level + 1 > best ? 1 : 0, Regex.Matches(Since(mark), @"ReportScore\(").Count);
 		Assert.Equal(next == 0, fm.allLevelsDonePopUp.isShowed);
+		Assert.Equal(fm.GetFormName(level), LevelButtonsManager.Instance.characterNames[0].text);
 	}
 
 	// GetLevelSpeed: from startGameSpeed at level 0 up to maxGameSpeed at the last, clamped.
@@ -89,11 +90,12 @@ public class RuleTests : Game
 	// ParseNotes: letters with octaves (C1 = 1, a semitone a step) from the form's own song, or
 	// else from the pattern the part count picks (here "C2,E2,G2,C3,G2,E2" for four parts).
 	[Theory]
-	[InlineData(0, new[] { 37, 41, 44, 44 })]
-	[InlineData(3, new[] { 13, 17, 20, 25, 25 })]
-	public void TapNotes(int level, int[] notes)
+	[InlineData(0, "C4, E4, G4", new[] { 37, 41, 44, 44 })]
+	[InlineData(3, null, new[] { 13, 17, 20, 25, 25 })]
+	public void TapNotes(int level, string song, int[] notes)
 	{
 		Saved(("current_level", level));
+		fm.forms[level].songNotes = song;
 		Click("Play");
 		int mark = Mark();
 		Finish();
