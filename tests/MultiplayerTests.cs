@@ -84,10 +84,9 @@ public class MultiplayerTests : Game
 	}
 
 	// The other player: the start run as its own process at wall-clock pace, in a locale with a
-	// decimal comma. Each status line it
-	// prints is answered with the next command: the script, then single frames, and in play a key
-	// press whenever its part is on its mark until the time is up (its game stands still between
-	// commands).
+	// decimal comma. Each status line it prints is answered with the next command: the script, then
+	// single frames, and in play a key press whenever its part is on its mark until the time is up
+	// (its game stands still between commands).
 	sealed class Peer : IDisposable
 	{
 		readonly Process process;
