@@ -391,7 +391,7 @@ public class FormScript : MonoBehaviour
 				}
 			}
 			SoundManager.Instance.PlayTapSound(song[soundID],60);
-			MultiplayerNetworkingManager.Instance.SendProgress((float)(currentID+1)/(float)parts.Length);
+			MultiplayerNetworkingManager.Instance.SendProgress((float)(currentID+1)/parts.Length);
 			if(currentID == (parts.Length-1)) {
 				SoundManager.Instance.PlayTapSound(song[soundID],45);
                 IsDone();

@@ -409,7 +409,7 @@ public class FormsManager : MonoBehaviour
 		{
 			iCloudPrefsBinding.SetInt("bestScore", this.Score);
 			this.BestScore = this.Score;
-			PluginsBinding.Instance.ReportScore((long)this.Score, LeaderboardName.leaderboard_TotalScore);
+			PluginsBinding.Instance.ReportScore(this.Score, LeaderboardName.leaderboard_TotalScore);
 		}
 	}
 
@@ -420,7 +420,7 @@ public class FormsManager : MonoBehaviour
 	/// </summary>
 	public float GetLevelSpeed(int level)
 	{
-		return Mathf.Clamp(this.startGameSpeed + (this.maxGameSpeed - this.startGameSpeed) / (float)(this.forms.Length - 1) * (float)level, this.startGameSpeed, this.maxGameSpeed);
+		return Mathf.Clamp(this.startGameSpeed + (this.maxGameSpeed - this.startGameSpeed) / (this.forms.Length - 1) * level, this.startGameSpeed, this.maxGameSpeed);
 	}
 
 	public float GetSpeedInAngle(int level)
@@ -1811,7 +1811,7 @@ public class FormsManager : MonoBehaviour
 		{
 			if (this.isPlaying)
 			{
-				this.orbitTrans.Rotate(0f, 0f, Time.smoothDeltaTime * 60f * this.GameSpeed * this.orbitSpeedModifier * (float)this.orbitSpeedDirection);
+				this.orbitTrans.Rotate(0f, 0f, Time.smoothDeltaTime * 60f * this.GameSpeed * this.orbitSpeedModifier * this.orbitSpeedDirection);
 			}
 			for (int i = 0; i < this.markers.Length; i++)
 			{
@@ -1880,7 +1880,7 @@ public class FormsManager : MonoBehaviour
 		{
 			for (int i = 0; i < this.markers.Length; i++)
 			{
-				this.markersRotationTargetsInEuler[i] = (float)i * 45f;
+				this.markersRotationTargetsInEuler[i] = i * 45f;
 				this.markersRotateEuler[i].z = this.markersRotationTargetsInEuler[i];
 				this.markers[i].rotation = Quaternion.Euler(this.markersRotateEuler[i]);
 			}

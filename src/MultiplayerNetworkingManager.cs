@@ -711,7 +711,7 @@ public class MultiplayerNetworkingManager : MonoBehaviour {
 		TimeSpan ts     = new TimeSpan();
 		
 		while(progress <= 1) {
-			progress = (Time.time - startTime) / (float)seconds;
+			progress = (Time.time - startTime) / seconds;
 			currentSettings.timeMaskFilled.fillAmount = currentSettings.reverseValue ? (1f - progress) : progress;
 
 			if(currentSettings.timeText != null) {
@@ -743,7 +743,7 @@ public class MultiplayerNetworkingManager : MonoBehaviour {
 		startTime = Time.time;
 
 		if(isBotEnabled) {
-			yield return new WaitForSeconds(Mathf.Clamp((float)UnityEngine.Random.Range(-2f, 2.5f), 0f, 5f));
+			yield return new WaitForSeconds(Mathf.Clamp(UnityEngine.Random.Range(-2f, 2.5f), 0f, 5f));
 		} else {
 			do	{
 				//Sprawdza czy wszyscy skonczyli swoje gry
@@ -927,7 +927,7 @@ public class MultiplayerNetworkingManager : MonoBehaviour {
    				} else {
    					AddScore(1, 1);
    				}
-   				string message = 1 + ";" + level + ";" + ((float)(partID + 1) / (float) partLength).ToString(CultureInfo.InvariantCulture) + ";" + GetPlayerScore(1);
+   				string message = 1 + ";" + level + ";" + ((float)(partID + 1) / partLength).ToString(CultureInfo.InvariantCulture) + ";" + GetPlayerScore(1);
    				MessageRecived(0, message, null, null);
 				
    				if(partID == partLength - 1) { //jezeli to ostatnia czesc
