@@ -114,7 +114,7 @@ IPointerUpHandler
     /// </summary>
     void ButtonSound()
     {
-        if (buttonAnims != null && buttonAnims.Length > 0 && buttonAnims[0].soundType != SoundType.None && buttonAnims[0].soundType != SoundType.None)
+        if (buttonAnims != null && buttonAnims.Length > 0 && buttonAnims[0].soundType != SoundType.None)
             SoundManager.Instance.PlaySound(buttonAnims[0].soundType);
     }    
 

@@ -13,7 +13,6 @@ public class ButtonsManager : MonoBehaviour
     private string joyButtonCancel = "Cancel";
     private string joyButtonPausePlay = "joystick button 15";
     public bool CHECK_IGNORE;
-    private int tmpInt;
 
     /// <summary>
     /// One flag per ButtonIgnoreType value; input is blocked while any flag is set. Empty until the
@@ -339,24 +338,23 @@ public class ButtonsManager : MonoBehaviour
                
                 if (b.name.Contains("Level_"))
                 {
-                    tmpInt = -1;
                     // The first run of digits in the name is the level index, for example
                     // "Level_12" gives 12. A name with no digits parses as failure and is ignored.
-                    if (int.TryParse(Regex.Match(b.name, @"\d+").Value, out tmpInt))
+                    if (int.TryParse(Regex.Match(b.name, @"\d+").Value, out int level))
                     {                        
                         // last level    
-                        if (tmpInt == FormsManager.Instance.maxLevel)
+                        if (level == FormsManager.Instance.maxLevel)
                         {
                             // The highest unlocked level starts at once instead of opening the
                             // preview panel.
-                            LevelButtonsManager.Instance.ShowLevel(tmpInt);
+                            LevelButtonsManager.Instance.ShowLevel(level);
                             LevelButtonsManager.Instance.StartLevel();
                         }
                         else
                         {
                             // ShowLevel refuses indices above maxLevel, which counts as a locked
                             // level and plays the fail sound.
-                            if (LevelButtonsManager.Instance.ShowLevel(tmpInt))
+                            if (LevelButtonsManager.Instance.ShowLevel(level))
                             {
                                 SoundManager.Instance.PlaySound(SoundType.MovePart);
                                 FormsManager.Instance.ShowPanel(PanelType.LEVEL_SELECTED);

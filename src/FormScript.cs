@@ -36,10 +36,8 @@ public class FormScript : MonoBehaviour
 	private Vector3 targetMiddleRotationEuler;
 	private float minAngle;
 	private float maxAngle;
-	private int tmpInt;
 	private float tmpFloat;
 	private Vector3 tmpVec3;
-	private string tmpString;
 	private string[] tmpStringTab;
 	private Bounds boundsSize;
 

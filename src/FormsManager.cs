@@ -352,8 +352,7 @@ public class FormsManager : MonoBehaviour
 			{
 				this.bigMarkers[l].SetActive(true);
 			}
-			float correctAngle = this.bigCorrectAngle;
-			this.circleCorrectAngle = correctAngle;
+			this.circleCorrectAngle = this.bigCorrectAngle;
 			break;
 		}
 		case 1:
@@ -362,8 +361,7 @@ public class FormsManager : MonoBehaviour
 			{
 				this.mediumMarkers[m].SetActive(true);
 			}
-			float correctAngle = this.mediumCorrectAngle;
-			this.circleCorrectAngle = correctAngle;
+			this.circleCorrectAngle = this.mediumCorrectAngle;
 			break;
 		}
 		default:
@@ -372,8 +370,7 @@ public class FormsManager : MonoBehaviour
 			{
 				this.smallMarkers[n].SetActive(true);
 			}
-			float correctAngle = this.smallCorrectAngle;
-			this.circleCorrectAngle = correctAngle;
+			this.circleCorrectAngle = this.smallCorrectAngle;
 			break;
 		}
 		}
@@ -494,10 +491,9 @@ public class FormsManager : MonoBehaviour
 			}
 			this.needToClickAnim.Show();
 		}
-		SpriteRenderer[] array = this.easyMarkersToColored;
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < this.easyMarkersToColored.Length; i++)
 		{
-			array[i].color = this.easyColors[this.isEasyModePerLevel ? 1 : 0];
+			this.easyMarkersToColored[i].color = this.easyColors[this.isEasyModePerLevel ? 1 : 0];
 		}
 		// The previous form's song and visuals are stopped before switching. Otherwise the old
 		// form would stay visible under the new one.
@@ -546,40 +542,36 @@ public class FormsManager : MonoBehaviour
 		{
 			if (this.isEasyModePerLevel || this.isEasyModeEnabled)
 			{
-				GameObject[] array3 = this.endLevelCashParents;
-				for (int i = 0; i < array3.Length; i++)
+				for (int i = 0; i < this.endLevelCashParents.Length; i++)
 				{
-					if (array3[i] != null)
+					if (this.endLevelCashParents[i] != null)
 					{
-						array3[i].SetActive(false);
+						this.endLevelCashParents[i].SetActive(false);
 					}
 				}
 			}
 			else
 			{
-				Text[] array = this.txtEndLevelCashs;
-				for (int i = 0; i < array.Length; i++)
+				for (int i = 0; i < this.txtEndLevelCashs.Length; i++)
 				{
-					if (array[i] != null)
+					if (this.txtEndLevelCashs[i] != null)
 					{
-						array[i].text = "+" + (this.currentLevel + 1).ToString("N0");
+						this.txtEndLevelCashs[i].text = "+" + (this.currentLevel + 1).ToString("N0");
 					}
 				}
-				GameObject[] array2 = this.endLevelCashParents;
-				for (int i = 0; i < array2.Length; i++)
+				for (int i = 0; i < this.endLevelCashParents.Length; i++)
 				{
-					if (array2[i] != null)
+					if (this.endLevelCashParents[i] != null)
 					{
-						array2[i].SetActive(true);
+						this.endLevelCashParents[i].SetActive(true);
 					}
 				}
 			}
-			GameObject[] noteParents = this.noteButtonParents;
-			for (int i = 0; i < noteParents.Length; i++)
+			for (int i = 0; i < this.noteButtonParents.Length; i++)
 			{
-				if (noteParents[i] != null)
+				if (this.noteButtonParents[i] != null)
 				{
-					noteParents[i].SetActive(this.currentForm.SongDelaysIsAvailable());
+					this.noteButtonParents[i].SetActive(this.currentForm.SongDelaysIsAvailable());
 				}
 			}
 			if (this.currentLevel == 1)
@@ -760,12 +752,11 @@ public class FormsManager : MonoBehaviour
 			this.ShowPanel(PanelType.PAUSE, false, 0f);
 			if (MultiplayerNetworkingManager.Instance.IsConnected())
 			{
-				GuiAnim[] array = this.pauseTitleAnims;
-				for (int i = 0; i < array.Length; i++)
+				for (int i = 0; i < this.pauseTitleAnims.Length; i++)
 				{
-					if (array[i] != null)
+					if (this.pauseTitleAnims[i] != null)
 					{
-						array[i].Hide(0f);
+						this.pauseTitleAnims[i].Hide(0f);
 					}
 				}
 			}
@@ -1875,7 +1866,6 @@ public class FormsManager : MonoBehaviour
 		this.markersRotateEuler = new Vector3[this.markers.Length];
 		this.markersRotationTargetsInEuler = new float[this.markers.Length];
 		this.markersRotationTargets = new Quaternion[this.markers.Length];
-		this.markersRotateEuler = new Vector3[this.markers.Length];
 		if (toDefault)
 		{
 			for (int i = 0; i < this.markers.Length; i++)

@@ -208,7 +208,6 @@ public class LevelButtonsManager : MonoBehaviour
 
     void SelectedLevel(string levelName)
     {        
-        int a = -1;
     }
  
 

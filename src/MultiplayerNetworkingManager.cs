@@ -1056,15 +1056,14 @@ public class MultiplayerNetworkingManager : MonoBehaviour {
 		resultScript.HideResultScreen();
 	}
 
-	string tmpString;
 	public void SendProgress(float formProgress) {
 		if(!isConnected || myPlayerID == -1) return;
 
-		tmpString = myPlayerID + ";" + FormsManager.Instance.currentLevel + ";" + formProgress.ToString(CultureInfo.InvariantCulture) + ";" + GetPlayerScore(0);
+		string message = myPlayerID + ";" + FormsManager.Instance.currentLevel + ";" + formProgress.ToString(CultureInfo.InvariantCulture) + ";" + GetPlayerScore(0);
 		currentSettings.playersBars[0].UpdateBar(FormsManager.Instance.formsForMulti, FormsManager.Instance.currentLevel, formProgress, GetPlayerScore(0));
 
 		if(!isBotEnabled) {
-			ValvitixNet.ValvitixNetworking.SendMessage(ValvitixNet.NETWORK_TARGETS.OTHERS, (int)MessageType.PROGRESS, tmpString);
+			ValvitixNet.ValvitixNetworking.SendMessage(ValvitixNet.NETWORK_TARGETS.OTHERS, (int)MessageType.PROGRESS, message);
 		}
 	}
 
