@@ -301,11 +301,11 @@ public class FormsManager : MonoBehaviour
 				SoundManager.Instance.PlaySound(SoundType.Button3, 1f);
 				this.isEasyModeEnabled = true;
 			}
-			foreach (GameObject gameObject in this.easyModeTicks)
+			foreach (GameObject tick in this.easyModeTicks)
 			{
-				if (gameObject != null)
+				if (tick != null)
 				{
-					gameObject.SetActive(this.isEasyModeEnabled);
+					tick.SetActive(this.isEasyModeEnabled);
 				}
 			}
 			return;
@@ -424,7 +424,7 @@ public class FormsManager : MonoBehaviour
 	{
 		// Converts speed to degrees per second, using angleDistanceInOneSecond. For example, speed
 		// 3 gives 181.8.
-		return this.GetLevelSpeed(level) * 60.6f;
+		return this.GetLevelSpeed(level) * angleDistanceInOneSecond;
 	}
 
 	/// <summary>
@@ -1214,35 +1214,35 @@ public class FormsManager : MonoBehaviour
 			this.needToClickAnim.Hide(0.5f);
 			this.orbitAnim.Hide(0.7f);
 			this.currentForm.HideOnlyParts(0.7f);
-			foreach (GameObject gameObject in this.easyModeObjects)
+			foreach (GameObject easyModeObject in this.easyModeObjects)
 			{
-				if (gameObject != null)
+				if (easyModeObject != null)
 				{
-					gameObject.SetActive(false);
+					easyModeObject.SetActive(false);
 				}
 			}
-			foreach (GameObject gameObject2 in this.continueObjects)
+			foreach (GameObject continueObject in this.continueObjects)
 			{
-				if (gameObject2 != null)
+				if (continueObject != null)
 				{
-					gameObject2.SetActive(false);
+					continueObject.SetActive(false);
 				}
 			}
 			// The two loops above first turn everything off. These two then show exactly one
 			// group: the easy-mode offer when easy mode was not used this level, otherwise the
 			// continue option.
-			foreach (GameObject gameObject3 in this.easyModeObjects)
+			foreach (GameObject easyModeObject in this.easyModeObjects)
 			{
-				if (gameObject3 != null)
+				if (easyModeObject != null)
 				{
-					gameObject3.SetActive(!this.isEasyModePerLevel);
+					easyModeObject.SetActive(!this.isEasyModePerLevel);
 				}
 			}
-			foreach (GameObject gameObject4 in this.continueObjects)
+			foreach (GameObject continueObject in this.continueObjects)
 			{
-				if (gameObject4 != null)
+				if (continueObject != null)
 				{
-					gameObject4.SetActive(this.isEasyModePerLevel);
+					continueObject.SetActive(this.isEasyModePerLevel);
 				}
 			}
 			if (!MultiplayerNetworkingManager.Instance.IsConnected() && !ContestPopupController.Instance.isShowedSometingPopUp)
@@ -1623,7 +1623,7 @@ public class FormsManager : MonoBehaviour
 		{
 			this.markers[i].gameObject.SetActive(false);
 		}
-		int num = 0;
+		int lastSameWayMarker = 0;
 		for (int j = 0; j < this.markers.Length; j++)
 		{
 			this.markersRotationTargetsInEuler[j] = this.currentForm.GetCurrentAngle(j);
@@ -1652,7 +1652,7 @@ public class FormsManager : MonoBehaviour
 			}
 			else if (Mathf.Sign(Mathf.DeltaAngle(this.markersRotationTargetsInEuler[j - 2], this.markersRotationTargetsInEuler[j - 1])) == Mathf.Sign(Mathf.DeltaAngle(this.markersRotationTargetsInEuler[j - 1], this.markersRotationTargetsInEuler[j])))
 			{
-				num = j;
+				lastSameWayMarker = j;
 			}
 			else
 			{
@@ -1662,13 +1662,13 @@ public class FormsManager : MonoBehaviour
 		// Extra markers from index 2 show only while the summed turn stays within 180° and each
 		// step differs from the previous one by at most 20°. For example, steps of 40, 45 and 50
 		// show all of them, while 40 then 70 stops the chain.
-		if (num > 0)
+		if (lastSameWayMarker > 0)
 		{
-			float num2 = Mathf.Abs(Mathf.DeltaAngle(this.markersRotationTargetsInEuler[0], this.markersRotationTargetsInEuler[1]));
-			for (int k = 2; k <= num; k++)
+			float summedTurn = Mathf.Abs(Mathf.DeltaAngle(this.markersRotationTargetsInEuler[0], this.markersRotationTargetsInEuler[1]));
+			for (int k = 2; k <= lastSameWayMarker; k++)
 			{
-				num2 += Mathf.Abs(Mathf.DeltaAngle(this.markersRotationTargetsInEuler[k - 1], this.markersRotationTargetsInEuler[k]));
-				if (num2 <= 180f && Mathf.Abs(Mathf.Abs(Mathf.DeltaAngle(this.markersRotationTargetsInEuler[k - 2], this.markersRotationTargetsInEuler[k - 1])) - Mathf.Abs(Mathf.DeltaAngle(this.markersRotationTargetsInEuler[k - 1], this.markersRotationTargetsInEuler[k]))) <= 20f)
+				summedTurn += Mathf.Abs(Mathf.DeltaAngle(this.markersRotationTargetsInEuler[k - 1], this.markersRotationTargetsInEuler[k]));
+				if (summedTurn <= 180f && Mathf.Abs(Mathf.Abs(Mathf.DeltaAngle(this.markersRotationTargetsInEuler[k - 2], this.markersRotationTargetsInEuler[k - 1])) - Mathf.Abs(Mathf.DeltaAngle(this.markersRotationTargetsInEuler[k - 1], this.markersRotationTargetsInEuler[k]))) <= 20f)
 				{
 					this.markers[k].gameObject.SetActive(true);
 				}

@@ -164,16 +164,17 @@ public class LevelButtonsManager : MonoBehaviour
 
         // The level to highlight is the last previewed one, or the current level when nothing is
         // previewed.
+        int highlightedLevel;
         if (lastSelected != -1)
-            tmpInt = lastSelected;
+            highlightedLevel = lastSelected;
         else
-            tmpInt = FormsManager.Instance.currentLevel;
+            highlightedLevel = FormsManager.Instance.currentLevel;
 
         for (int i = 0; i < highlighters.Length; i++)
         {
             if (highlighters[i] == null)
                 continue;
-            if (i == tmpInt)
+            if (i == highlightedLevel)
             {
                 highlighters[i].selectOnEnable = true;
                 highlighters[i].Select();
@@ -281,22 +282,22 @@ public class LevelButtonsManager : MonoBehaviour
 
     bool canScroll;
     /// <summary>
-    /// Moves the content toward tmpPos, slowing as it nears and stopping within one unit. It runs
-    /// only while canScroll is set, and nothing shown sets it true.
+    /// Moves the content toward scrollTargetPosition, slowing as it nears and stopping within one
+    /// unit. It runs only while canScroll is set, and nothing shown sets it true.
     /// </summary>
     void Update()
     {
         if (canScroll)
         {
-            if (Vector3.Distance(scrollContent.localPosition, tmpPos) > 1f)
-                scrollContent.localPosition = Vector3.Lerp(scrollContent.localPosition, tmpPos, Time.smoothDeltaTime * 3f);
+            if (Vector3.Distance(scrollContent.localPosition, scrollTargetPosition) > 1f)
+                scrollContent.localPosition = Vector3.Lerp(scrollContent.localPosition, scrollTargetPosition, Time.smoothDeltaTime * 3f);
         }
     }
     int currentRow;
     int allRows;
     float canvasHeight;
     Vector3 scrollContentPosition;
-    Vector3 tmpPos;
+    Vector3 scrollTargetPosition;
 
     /// <summary>
     /// In map mode the view centres on the midpoint between the level and the one before it, placed
@@ -306,13 +307,13 @@ public class LevelButtonsManager : MonoBehaviour
     {        
         if (isMap)
         {            
-            tmpPos = scrollContentPosition;
+            scrollTargetPosition = scrollContentPosition;
             if (level == 0)
-                tmpPos.y = scrollContentPosition.y - currentSettings.levelMapAnims[level].transform.localPosition.y + canvasHeight * scrollerStartPosPercentInScreen;
+                scrollTargetPosition.y = scrollContentPosition.y - currentSettings.levelMapAnims[level].transform.localPosition.y + canvasHeight * scrollerStartPosPercentInScreen;
             else
-                tmpPos.y = scrollContentPosition.y - Vector3.Lerp(currentSettings.levelMapAnims[level-1].transform.localPosition, currentSettings.levelMapAnims[level].transform.localPosition, 0.5f).y + canvasHeight * scrollerStartPosPercentInScreen;
-            tmpPos.y = Mathf.Clamp(tmpPos.y, -(scrollContentPosition.y - canvasHeight), scrollContentPosition.y);
-            scrollContent.localPosition = tmpPos;
+                scrollTargetPosition.y = scrollContentPosition.y - Vector3.Lerp(currentSettings.levelMapAnims[level-1].transform.localPosition, currentSettings.levelMapAnims[level].transform.localPosition, 0.5f).y + canvasHeight * scrollerStartPosPercentInScreen;
+            scrollTargetPosition.y = Mathf.Clamp(scrollTargetPosition.y, -(scrollContentPosition.y - canvasHeight), scrollContentPosition.y);
+            scrollContent.localPosition = scrollTargetPosition;
         }
         else
         {
@@ -322,32 +323,32 @@ public class LevelButtonsManager : MonoBehaviour
             currentRow = Mathf.Clamp(currentRow, 0, allRows - 2);
             for (int i = 0; i < currentSettings.lockObjects.Length; i++)
             {
-                tmpInt = i / currentSettings.inRow;
+                int row = i / currentSettings.inRow;
 
                 // Rows near the current one appear in turn, 0.125 s apart; rows two or more above,
                 // or five or more below, appear at once.
-                if (tmpInt <= currentRow - 2)
+                if (row <= currentRow - 2)
                     currentSettings.anims[i].ShowWithoutAnim();
-                else if (tmpInt == currentRow - 1)
+                else if (row == currentRow - 1)
                     currentSettings.anims[i].delay = 0.125f;
-                else if (tmpInt == currentRow)
+                else if (row == currentRow)
                     currentSettings.anims[i].delay = 0.25f;
-                else if (tmpInt == currentRow + 1)
+                else if (row == currentRow + 1)
                     currentSettings.anims[i].delay = 0.375f;
-                else if (tmpInt == currentRow + 2)
+                else if (row == currentRow + 2)
                     currentSettings.anims[i].delay = 0.5f;
-                else if (tmpInt == currentRow + 3)
+                else if (row == currentRow + 3)
                     currentSettings.anims[i].delay = 0.625f;
-                else if (tmpInt == currentRow + 4)
+                else if (row == currentRow + 4)
                     currentSettings.anims[i].delay = 0.75f;
-                else if (tmpInt >= currentRow + 5)
+                else if (row >= currentRow + 5)
                     currentSettings.anims[i].ShowWithoutAnim();
             }
-            tmpPos = scrollContentPosition;
+            scrollTargetPosition = scrollContentPosition;
             // Each row moves the content by one vertical spacing, with the sign dropped so a
             // negative setting still scrolls the same way.
-            tmpPos.y += Mathf.Clamp(currentRow, 0, allRows - 1) * Mathf.Abs(currentSettings.verticalSpace);
-            scrollContent.anchoredPosition3D = tmpPos;
+            scrollTargetPosition.y += Mathf.Clamp(currentRow, 0, allRows - 1) * Mathf.Abs(currentSettings.verticalSpace);
+            scrollContent.anchoredPosition3D = scrollTargetPosition;
         }
     }
 
@@ -357,7 +358,6 @@ public class LevelButtonsManager : MonoBehaviour
 
     public float startDelay = 0.3f;
     public float delayIncreases = 0.05f;
-    int tmpInt;
 
     #endregion
 

@@ -135,7 +135,7 @@ public class MultiplayerNetworkingManager : MonoBehaviour {
 		fbAvatarPath = Application.persistentDataPath + "/FB_Avatar.png";
 
 		avatarSprites = new Sprite[12];
-		for(int i = 0; i < 12; i++) {
+		for(int i = 0; i < avatarSprites.Length; i++) {
 			avatarSprites[i] = Resources.Load<Sprite>("Avatars/" + i.ToString());
 		}
 	}
@@ -346,12 +346,12 @@ public class MultiplayerNetworkingManager : MonoBehaviour {
 	void MessageRecived(int messageID, object param2, object param3, object param4) {
 		switch((MessageType)messageID) {
 			case MessageType.PROGRESS:
-				string[] tmp = ((string)param2).Split(';');
+				string[] values = ((string)param2).Split(';');
 				
-				int playerID = int.Parse(tmp[0]);
-				int level = int.Parse(tmp[1]);
-				float progress = float.Parse(tmp[2], CultureInfo.InvariantCulture);
-				int score = int.Parse(tmp[3]);
+				int playerID = int.Parse(values[0]);
+				int level = int.Parse(values[1]);
+				float progress = float.Parse(values[2], CultureInfo.InvariantCulture);
+				int score = int.Parse(values[3]);
 
 				if(playerID != myPlayerID) {
 					SetPlayerScore(playersLocalID[playerID], score);
@@ -485,11 +485,11 @@ public class MultiplayerNetworkingManager : MonoBehaviour {
 			levels = (string)value;
 			
 			if(!string.IsNullOrEmpty(levels)) {
-				string[] tmp = levels.Split(';');
+				string[] formIDs = levels.Split(';');
 				
-				FormsManager.Instance.formsForMulti = new int[tmp.Length];
-				for(int i = 0; i < tmp.Length; i++) {
-					FormsManager.Instance.formsForMulti[i] = int.Parse(tmp[i]);
+				FormsManager.Instance.formsForMulti = new int[formIDs.Length];
+				for(int i = 0; i < formIDs.Length; i++) {
+					FormsManager.Instance.formsForMulti[i] = int.Parse(formIDs[i]);
 				}
 			}
 		} else if(propertyName.Equals(MessageType.GAME_TIME.ToString())) {
@@ -880,7 +880,7 @@ public class MultiplayerNetworkingManager : MonoBehaviour {
 		SetPlayerScore(1, 0);
 		SetPlayerWinsGames(1, iCloudPrefsBinding.GetInt("PlayerWinsGamesCounter" + GetPlayerName(1), RandomBotStats("PlayerWinsGamesCounter")));
 		SetPlayerLosesGames(1, iCloudPrefsBinding.GetInt("PlayerLosesGamesCounter" + GetPlayerName(1), RandomBotStats("PlayerLosesGamesCounter")));
-		SetPlayerAvatar(1, UnityEngine.Random.Range(1, 12));
+		SetPlayerAvatar(1, UnityEngine.Random.Range(1, avatarSprites.Length));
 
 		//Wylosowany random name
 		//Symulujemy serwer, czyli ID 0
