@@ -9,7 +9,7 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// Jobs 15 and 16, and the rules of the two-player game.
+// Two players over the server and over the LAN, and the rules of the two-player game.
 public class MultiplayerTests : Game
 {
 	static MultiplayerBarScript[] Bars => multi.settingsPerPlatform[0].playersBars;
@@ -32,7 +32,7 @@ public class MultiplayerTests : Game
 	}
 
 	[Fact]
-	public void J15_TwoPlayersOverTheServer()
+	public void TwoPlayersOverTheServer()
 	{
 		Click("ShowMultiplayer");
 		Env("GAME_OFFLINE", "1");
@@ -136,7 +136,7 @@ public class MultiplayerTests : Game
 	}
 
 	[Fact]
-	public void J16_TwoPlayersOverTheLan()
+	public void TwoPlayersOverTheLan()
 	{
 		EngineHost.RealTime = true;
 		string port = FreePort().ToString();

@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// The rules the jobs rest on.
+// The rules the game rests on.
 public class RuleTests : Game
 {
 	// FormScript.Action: the window is circleCorrectAngle either side of the mark; off it a tap

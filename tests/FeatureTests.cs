@@ -4,11 +4,11 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// One test a job of JOBS.md, through the start's scene and commands.
-public class JobTests : Game
+// One test for each thing the game offers, through the start's scene and commands.
+public class FeatureTests : Game
 {
 	[Fact]
-	public void J01_Start()
+	public void Start()
 	{
 		Assert.True(PluginsBinding.PluginManagerIsReady && fm.init && !ButtonsManager.IsIgnore);
 		Assert.Equal(PanelType.MENU, Panel);
@@ -22,7 +22,7 @@ public class JobTests : Game
 	}
 
 	[Fact]
-	public void J02_PlayALevel()
+	public void PlayALevel()
 	{
 		Click("Play");
 		Assert.Equal(PanelType.GAMEPLAY, Panel);
@@ -42,7 +42,7 @@ public class JobTests : Game
 	}
 
 	[Fact]
-	public void J03_PauseAndContinue()
+	public void PauseAndContinue()
 	{
 		Saved(("current_level", 3));
 		Click("Play");
@@ -69,7 +69,7 @@ public class JobTests : Game
 	}
 
 	[Fact]
-	public void J04_AfterALevel()
+	public void AfterALevel()
 	{
 		Do("click Play;finish;click PlayNext");
 		Assert.Equal(PanelType.GAMEPLAY, Panel);
@@ -85,7 +85,7 @@ public class JobTests : Game
 	}
 
 	[Fact]
-	public void J05_Back()
+	public void Back()
 	{
 		Do("click Settings;click Language");
 		Assert.Equal(PanelType.LANGUAGES, Panel);
@@ -99,7 +99,7 @@ public class JobTests : Game
 	}
 
 	[Fact]
-	public void J06_LevelMap()
+	public void LevelMap()
 	{
 		Saved(("max_levels", 2));
 		Do("click Levels;click Level_1");
@@ -114,7 +114,7 @@ public class JobTests : Game
 	}
 
 	[Fact]
-	public void J07_Songs()
+	public void Songs()
 	{
 		Saved(("max_levels", 1));
 		Do("click Levels;click Level_0");
@@ -128,7 +128,7 @@ public class JobTests : Game
 	}
 
 	[Fact]
-	public void J08_EasyMode()
+	public void EasyMode()
 	{
 		Saved(("current_level", 3));
 		int mark = Mark();
@@ -150,7 +150,7 @@ public class JobTests : Game
 	}
 
 	[Fact]
-	public void J09_AfterGameOver()
+	public void AfterGameOver()
 	{
 		Saved(("current_level", 3), ("coins", 150));
 		Do("click Play;fail");
@@ -173,7 +173,7 @@ public class JobTests : Game
 	}
 
 	[Fact]
-	public void J10_Coins()
+	public void CoinsEarnedSavedAndBought()
 	{
 		Do("click Play;finish");
 		int earned = fm.forms[0].parts.Length;
@@ -198,7 +198,7 @@ public class JobTests : Game
 	}
 
 	[Fact]
-	public void J11_Avatars()
+	public void Avatars()
 	{
 		Do("click ShowMultiplayer;click ShopAvatars");
 		Assert.Equal(PanelType.SHOP_AVATARS, Panel);
@@ -209,7 +209,7 @@ public class JobTests : Game
 	}
 
 	[Fact]
-	public void J12_Settings()
+	public void Settings()
 	{
 		Click("Settings");
 		int mark = Mark();
@@ -244,7 +244,7 @@ public class JobTests : Game
 	}
 
 	[Fact]
-	public void J13_RateMe()
+	public void RateMe()
 	{
 		Saved(("current_level", 3));
 		Click("ShowRateMePopUp");
@@ -264,7 +264,7 @@ public class JobTests : Game
 	}
 
 	[Fact]
-	public void J14_Share()
+	public void Share()
 	{
 		int mark = Mark();
 		Click("ShareFromMenu");
@@ -284,7 +284,7 @@ public class JobTests : Game
 	}
 
 	[Fact]
-	public void J17_ContestPopups()
+	public void ContestPopups()
 	{
 		Saved(("current_level", 4), ("max_levels", 4));
 		Do("click Play;finish");
@@ -304,7 +304,7 @@ public class JobTests : Game
 	}
 
 	[Fact]
-	public void J18_Achievements()
+	public void Achievements()
 	{
 		Saved(("current_level", 1));
 		int mark = Mark();
@@ -322,7 +322,7 @@ public class JobTests : Game
 	}
 
 	[Fact]
-	public void J19_OtherScenes()
+	public void OtherScenes()
 	{
 		int mark = Mark();
 		Do("click LoadGeometryLock3D;click LoadCarFactory");
@@ -331,7 +331,7 @@ public class JobTests : Game
 	}
 
 	[Fact]
-	public void J20_FormAuthoring()
+	public void FormAuthoring()
 	{
 		FormScript form = fm.forms[0];
 		int children = form.parts.Length;
@@ -369,7 +369,7 @@ public class JobTests : Game
 	}
 
 	[Fact]
-	public void J21_CrossPromoCreative()
+	public void CrossPromoCreative()
 	{
 		var app = new PMCrossPromoApplication();
 		var data = new object();
