@@ -7,35 +7,35 @@ using UnityEngine.UI;
 
 public class FormsManager : MonoBehaviour
 {
-	public event FormsManager.EventHandlerCounter CounterEvent;
+	public event EventHandlerCounter CounterEvent;
 
-	public event FormsManager.EventHandlerGame StartGameEvent;
+	public event EventHandlerGame StartGameEvent;
 
-	public event FormsManager.EventHandlerGame StopGameEvent;
+	public event EventHandlerGame StopGameEvent;
 
-	public event FormsManager.EventHandlerGame PauseGameEvent;
+	public event EventHandlerGame PauseGameEvent;
 
-	public event FormsManager.EventHandlerGame ResumeGameEvent;
+	public event EventHandlerGame ResumeGameEvent;
 
-	public event FormsManager.EventHandlerGame GameEndEvent;
+	public event EventHandlerGame GameEndEvent;
 
-	public event FormsManager.EventHandlerPanelSwitch PanelSwitchEvent;
+	public event EventHandlerPanelSwitch PanelSwitchEvent;
 
-	public event FormsManager.EventHandlerSwitchSongState SongSwitchEvent;
+	public event EventHandlerSwitchSongState SongSwitchEvent;
 
 	public static FormsManager Instance
 	{
 		get
 		{
-			if (FormsManager.instance == null)
+			if (instance == null)
 			{
-				FormsManager.instance = global::UnityEngine.Object.FindObjectOfType<FormsManager>();
-				if (FormsManager.instance == null)
+				instance = FindObjectOfType<FormsManager>();
+				if (instance == null)
 				{
 					Debug.LogError("[ZENMENIX] NIE ZNALAZLEM: FormsManager");
 				}
 			}
-			return FormsManager.instance;
+			return instance;
 		}
 	}
 
@@ -174,14 +174,14 @@ public class FormsManager : MonoBehaviour
 	/// </summary>
 	private void Awake()
 	{
-		FormsManager.instance = this;
+		instance = this;
 		if (!this.showGreenPlaces)
 		{
 			foreach (FormScript formScript in this.forms)
 			{
 				foreach (PartScript partScript in formScript.parts)
 				{
-					global::UnityEngine.Object.Destroy(partScript.highlightObject);
+					Destroy(partScript.highlightObject);
 				}
 			}
 		}
@@ -254,7 +254,7 @@ public class FormsManager : MonoBehaviour
 	/// </summary>
 	public string GetSongPattern(int seed)
 	{
-		this.songRandom = new global::System.Random(seed);
+		this.songRandom = new System.Random(seed);
 		return this.songPatterns[this.songRandom.Next(0, this.songPatterns.Length)];
 	}
 
@@ -1924,7 +1924,7 @@ public class FormsManager : MonoBehaviour
 
 	public string[] songPatterns;
 
-	private global::System.Random songRandom;
+	private System.Random songRandom;
 
 	public Camera cam;
 
